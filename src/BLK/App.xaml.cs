@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace BLK
+{
+    public partial class App : Application
+    {
+    }
+}
