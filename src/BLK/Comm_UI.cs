@@ -13,9 +13,10 @@ namespace BLK
         public Brush Background_Brush;
         public GUIUpdateDelegate Upd_UI;
 
-        public string Title_Pic = "";
-        public string icon_Pic = "";
-        public string Desp_pic = "";
+        // The blue set until Get_Color reads the theme, so that the pictures exist without it.
+        public string Title_Pic = "Title_B.png";
+        public string icon_Pic = "23 Night shift B.ico";
+        public string Desp_pic = "EYE B.png";
 
         public ImageSource doGetImageSourceFromResource(string psAssemblyName, string psResourceName)
         {
@@ -83,7 +84,8 @@ namespace BLK
             }
             catch (Exception)
             {
-                // Fallback is blue on white. The picture names keep whatever they held before.
+                // Fallback is blue on white. The picture names keep whatever they held before: the
+                // blue set, unless an earlier read chose another.
                 Foreground_Brush = new SolidColorBrush(blue);
                 Background_Brush = new SolidColorBrush(white);
             }

@@ -79,9 +79,9 @@ namespace BLK
             // directly.
             CommUI_OBJ.Upd_UI = new Comm_UI.GUIUpdateDelegate(UI_Fun);
             Ini_UI();
-            // Setting the value raises ValueChanged, which pushes the 0% level on start-up,
-            // matching the labels.
-            BL_Slider.Value = (double)0.0;
+            // The slider already stands at 0, so no ValueChanged comes on its own; the handler is
+            // called to push the 0% level on start-up, matching the labels.
+            BL_Slider_ValueChanged(BL_Slider, null);
 
             C_But.Set_But_On_Off(2, false, Visibility.Hidden);
 
