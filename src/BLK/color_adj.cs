@@ -106,14 +106,18 @@ namespace BLK
         /// </summary>
         public void SetBlueHue(int Pscent)
         {
-            hdc = Graphics.FromHwnd(IntPtr.Zero).GetHdc().ToInt32();
+            Graphics graphics = Graphics.FromHwnd(IntPtr.Zero);
+            hdc = graphics.GetHdc().ToInt32();
+            graphics.ReleaseHdc();
+            graphics.Dispose();
             RAMP gammaRamp = default(RAMP);
             // Each channel needs exactly 256 entries to match the fixed-size marshalling declared
             // on RAMP.
             gammaRamp.Red = new ushort[256];
             gammaRamp.Green = new ushort[256];
             gammaRamp.Blue = new ushort[256];
-            GetDeviceGammaRamp(GetDC(IntPtr.Zero), ref gammaRamp);
+            IntPtr screenDC = GetDC(IntPtr.Zero);
+            GetDeviceGammaRamp(screenDC, ref gammaRamp);
             // Starts at 1, so Blue[0] keeps the value read from the device.
             for (int index = 1; index < 256; index++)
             {
@@ -128,7 +132,8 @@ namespace BLK
                 }
                 gammaRamp.Blue[index] = (ushort)level;
             }
-            SetDeviceGammaRamp(GetDC(IntPtr.Zero), ref gammaRamp);
+            SetDeviceGammaRamp(screenDC, ref gammaRamp);
+            ReleaseDC(IntPtr.Zero, screenDC);
         }
 
         [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]

@@ -1,10 +1,12 @@
-/* Stand-in for the display, for the tests: exports the user32 GetDC and the gdi32
+/* Stand-in for the display, for the tests: exports the user32 GetDC and ReleaseDC and the gdi32
    GetDeviceGammaRamp and SetDeviceGammaRamp that color_adj imports, over one stored
-   3x256 gamma ramp (red, green, blue) that starts as the identity ramp (entry i is i*257). */
+   3x256 gamma ramp (red, green, blue) that starts as the identity ramp (entry i is i*257).
+   OpenDCs tells the tests how many DCs were got and not yet released. */
 #include <string.h>
 
 static unsigned short ramp[3][256];
 static int ready;
+static int open_dcs;
 
 static void init_ramp(void)
 {
@@ -20,7 +22,21 @@ static void init_ramp(void)
 void *GetDC(void *hwnd)
 {
     (void)hwnd;
+    open_dcs++;
     return ramp;
+}
+
+int ReleaseDC(void *hwnd, void *hdc)
+{
+    (void)hwnd;
+    (void)hdc;
+    open_dcs--;
+    return 1;
+}
+
+int OpenDCs(void)
+{
+    return open_dcs;
 }
 
 int GetDeviceGammaRamp(void *hdc, void *lpRamp)

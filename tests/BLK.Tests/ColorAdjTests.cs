@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.InteropServices;
 using BLK;
 using Xunit;
 
@@ -6,6 +7,9 @@ namespace BLK.Tests
 {
     public class ColorAdjTests
     {
+        [DllImport("libdisplay.so")]
+        private static extern int OpenDCs();
+
         private static color_adj.RAMP ReadRamp()
         {
             color_adj.RAMP ramp = new color_adj.RAMP();
@@ -27,7 +31,11 @@ namespace BLK.Tests
             before.Blue[0] = 1000;
             color_adj.SetDeviceGammaRamp(IntPtr.Zero, ref before);
 
+            int openDCs = OpenDCs();
+
             new color_adj().SetBlueHue(pscent);
+
+            Assert.Equal(openDCs, OpenDCs());
 
             color_adj.RAMP after = ReadRamp();
             Assert.Equal(before.Red, after.Red);
