@@ -85,11 +85,12 @@ namespace BLK
 
             C_But.Set_But_On_Off(2, false, Visibility.Hidden);
 
-            // If the key is missing or cannot be opened, rKey is null and no monitoring starts, so
+            // Read access holds the notify right that the monitor needs, so an ordinary user can
+            // open the key too. If the key is missing, rKey is null and no monitoring starts, so
             // Reg_Obj stays null.
             Microsoft.Win32.RegistryKey rKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Gigabyte\AppCenter",
                                                                                                                     Microsoft.Win32.RegistryKeyPermissionCheck.ReadSubTree,
-                                                                                                                    System.Security.AccessControl.RegistryRights.FullControl);
+                                                                                                                    System.Security.AccessControl.RegistryRights.ReadKey);
 
             if (rKey != null)
             {
