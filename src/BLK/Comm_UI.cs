@@ -33,11 +33,12 @@ namespace BLK
             Color orange = Color.FromArgb(255, 255, 100, 0);
             Color white = Color.FromArgb(255, 255, 255, 255);
             Color dark = Color.FromArgb(255, 30, 30, 50);
+            RegistryKey key = null;
             try
             {
                 // Reads the 32-bit registry view, so on 64-bit Windows the values come from the
                 // WOW6432Node branch.
-                RegistryKey key = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32);
+                key = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32);
                 key = key.OpenSubKey("SOFTWARE\\GIGABYTE\\AppCenter");
                 // A missing subkey makes OpenSubKey return null, and a non-DWORD value fails the
                 // int cast. Both land in the catch. Missing values fall back to 0 and 1.
@@ -80,7 +81,6 @@ namespace BLK
                         Desp_pic = "EYE R.png";
                         break;
                 }
-                key.Close();
             }
             catch (Exception)
             {
@@ -88,6 +88,15 @@ namespace BLK
                 // blue set, unless an earlier read chose another.
                 Foreground_Brush = new SolidColorBrush(blue);
                 Background_Brush = new SolidColorBrush(white);
+            }
+            finally
+            {
+                // Closes the subkey on the error path too. The base key is the predefined HKLM
+                // handle, which RegistryKey does not own, so nothing is lost by reassigning it.
+                if (key != null)
+                {
+                    key.Close();
+                }
             }
         }
     }
