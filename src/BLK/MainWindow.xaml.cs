@@ -55,13 +55,11 @@ namespace BLK
             // fractional positions round down (e.g. 3.47 gives 34%).
             int BLvalue = (int)(BL_Slider.Value * 10.0);
             BL_Label.Content = BLvalue.ToString() + "%";
-            // The value passed on is 120 minus the percent, so 0% sends 120 and 100% sends 20; it
-            // never leaves 20..120 and the ushort cast cannot wrap.
+            // The value passed on is 120 minus the percent, so 0% sends 120 and 100% sends 20.
             int BLBIOS = 120 - BLvalue;
-            UInt16 value1 = (ushort)BLBIOS;
 
             color_adj color_obj = new color_adj();
-            color_obj.SetBlueHue(value1);
+            color_obj.SetBlueHue(BLBIOS);
         }
 
         private void BL_Slider2_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
@@ -170,7 +168,7 @@ namespace BLK
         private void Button_Click(object sender, RoutedEventArgs e)
         {
             // Raises ValueChanged, so the reset is applied, not just shown.
-            BL_Slider.Value = (double)0.0;
+            BL_Slider.Value = 0.0;
         }
     }
 }
