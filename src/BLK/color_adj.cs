@@ -39,7 +39,7 @@ namespace BLK
         public static extern bool DisassociateColorProfileFromDevice(string pMachineName, string pProfileName, string pDeviceName);
 
         [DllImport("mscms.dll", EntryPoint = "WcsAssociateColorProfileWithDevice")]
-        public static extern bool WcsAssociateColorProfileWithDevice(WCS_PROFILE_MANAGEMENT_SCOPE WcsAssociateColorProfileWithDevice, string pProfileName, string pDeviceName);
+        public static extern bool WcsAssociateColorProfileWithDevice(WCS_PROFILE_MANAGEMENT_SCOPE scope, string pProfileName, string pDeviceName);
 
         [DllImport("mscms.dll", EntryPoint = "InstallColorProfile", SetLastError = true)]
         internal static extern bool InstallColorProfile(string pMachineName, string pProfileName);
@@ -185,7 +185,7 @@ namespace BLK
                 DeviceKey = new string(' ', 128);
                 // The API reads cb as the structure size, so it is taken from the marshalled
                 // layout after the strings are set.
-                cb = Marshal.SizeOf((object)this);
+                cb = Marshal.SizeOf(this);
             }
         }
 
