@@ -12,22 +12,6 @@ using Microsoft.Win32;
 using System.Security.Permissions;
 using System.Windows.Threading;
 
-namespace RegistryUtils
-{
-    /// <summary>
-    /// Indicates the events that may trigger notifications when monitoring a registry key that 
-    /// is using the <see cref="RegistryMonitor"/> class.
-    /// </summary>
-    [Flags()]
-    public enum RegChangeNotifyFilter : int
-    {
-        Key = (1 << 0),
-        Attribute = (1 << 1),
-        Value = (1 << 2),
-        Security = (1 << 3)
-    }
-}
-
 namespace BLK
 {
     /// <summary>

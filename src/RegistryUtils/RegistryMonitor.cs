@@ -7,6 +7,19 @@ using Microsoft.Win32.SafeHandles;
 namespace RegistryUtils
 {
     /// <summary>
+    /// Indicates the events that may trigger notifications when monitoring a registry key that 
+    /// is using the <see cref="RegistryMonitor"/> class.
+    /// </summary>
+    [Flags()]
+    public enum RegChangeNotifyFilter : int
+    {
+        Key = (1 << 0),
+        Attribute = (1 << 1),
+        Value = (1 << 2),
+        Security = (1 << 3)
+    }
+
+    /// <summary>
     /// Raises RegChanged, on a background thread, each time the watched key, a value of it or
     /// anything below it changes. The key stays the caller's to close.
     /// </summary>
